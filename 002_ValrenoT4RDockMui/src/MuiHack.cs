@@ -1,0 +1,9 @@
+namespace Valreno.T4RDock.Mui
+{
+    public class MuiHack
+    {
+        public MuiHack()
+        {
+        }
+    }
+}
