@@ -1,0 +1,12 @@
+#!/usr/bin/env bash
+# Installs what is missing (Debian's mono-complete), builds the solution and runs its tests under Mono.
+set -euo pipefail
+cd "$(dirname "$0")"
+SUDO=""; [ "$(id -u)" = 0 ] || SUDO=sudo
+
+if ! command -v mono >/dev/null; then
+    export DEBIAN_FRONTEND=noninteractive
+    $SUDO apt-get install -y mono-complete || { $SUDO apt-get update && $SUDO apt-get install -y mono-complete; }
+fi
+
+dotnet test Valreno.T4RDock.slnx
