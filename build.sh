@@ -1,5 +1,6 @@
 #!/usr/bin/env bash
-# Installs what is missing (Debian's mono-complete), builds the solution and runs its tests under Mono.
+# Installs what is missing (Debian's mono-complete), starts the vendor API stand-in, builds the
+# solution and runs its tests under Mono.
 set -euo pipefail
 cd "$(dirname "$0")"
 SUDO=""; [ "$(id -u)" = 0 ] || SUDO=sudo
@@ -9,4 +10,5 @@ if ! command -v mono >/dev/null; then
     $SUDO apt-get install -y mono-complete || { $SUDO apt-get update && $SUDO apt-get install -y mono-complete; }
 fi
 
+stubs/VendorApi/start.sh
 dotnet test Valreno.T4RDock.slnx
