@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Valreno.T4RDock.DependencyInjection;
 using Valreno.T4RDock.Events;
 using Valreno.T4RDock.Models;
 using Valreno.T4RDock.Repositories;
@@ -13,7 +12,6 @@ using Valreno.T4RDock.Services.Logger;
 using Valreno.T4RDock.Services.Utils;
 using Valreno.T4RDock.Services.WebServices;
 using Valreno.MsiAppInstaller.Models;
-using Valreno.T4RDock.Common.Interfaces;
 using Valreno.T4RDock.Activation.Services.LicenseKeyInfoPersistance;
 using Valreno.T4RDock.Activation.Events;
 

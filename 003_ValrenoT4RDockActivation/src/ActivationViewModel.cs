@@ -27,7 +27,6 @@ using Valreno.T4RDock.Services;
 using Valreno.T4RDock.Services.Logger;
 using Valreno.T4RDock.Services.Utils;
 using Valreno.T4RDock.Services.WebServices;
-using Valreno.T4RDock.Style;
 using Microsoft.Win32;
 using Prism.Events;
 using RegistryUtils = Valreno.T4RDock.Services.Utils.RegistryUtils;
@@ -386,6 +385,7 @@ namespace Valreno.T4RDock.Activation
             this._eventAggregator.GetEvent<ContinueActivationEvent>().Subscribe(this.StartActivation);
             this._eventAggregator.GetEvent<OpenLicenseManagerEvent>().Subscribe(this.ManageLicenses);
             this._eventAggregator.GetEvent<BorrowLicenseEvent>().Subscribe(this.BorrowLicense);
+            this._eventAggregator.GetEvent<ShowNlmMainViewEvent>().Subscribe(() => this.SetCurrentTemplateInternal(typeof(NLMViewModel)));
         }
 
         public void Load()
@@ -1082,7 +1082,7 @@ namespace Valreno.T4RDock.Activation
 
                 if (type == typeof(ClientInfoViewModel))
                 {
-                    this.CurrentContentTemplate = new CurrentCheckoutViewModel(this._eventAggregator);
+                    this.CurrentContentTemplate = new ClientInfoViewModel(this._eventAggregator, this._clientInfoProvider);
                 }
 
                 if (type == typeof(ActivationViewModel))

@@ -4,7 +4,6 @@ using System.Windows.Input;
 using Valreno.T4RDock.Activation.Events;
 using Valreno.T4RDock.Models.BaseClasses;
 using Valreno.T4RDock.Repositories;
-using Prism.Commands;
 using Prism.Events;
 using System.Windows.Threading;
 using System.Windows;
