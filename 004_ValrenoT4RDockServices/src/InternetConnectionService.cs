@@ -11,7 +11,6 @@ public static class InternetConnectionService
     public static bool ServerConnectionAvailable()
     {
         var request = (HttpWebRequest)WebRequest.Create(AppStoreSourceConstants.GetProductGuidMapUrl());
-        request.Method = "HEAD";
         request.Timeout = 5000;
         try
         {

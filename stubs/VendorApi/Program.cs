@@ -26,7 +26,7 @@ string Field(JsonElement request, string name) =>
 IResult Answer(bool success, string message, string code = "") =>
     Results.Json(new { success = success ? 1 : 0, message, code });
 
-app.MapMethods("/public/common/guidmap", new[] { "GET", "HEAD" }, () => ReadData("guidmap.json"));
+app.MapGet("/public/common/guidmap", () => ReadData("guidmap.json"));
 
 app.MapGet("/public/vendors/{vendor}/subscriptions", (string vendor, string[] keys) =>
     ReadData("subscriptions.json").Where(s => keys.Contains(Field(s, "code"), StringComparer.OrdinalIgnoreCase)));
