@@ -3,6 +3,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using Valreno.T4RDock.Models;
 using Valreno.T4RDock.Models.BaseClasses;
+using Valreno.T4RDock.Models.ExtensionMethods;
 
 namespace Valreno.T4RDock.Activation.Models
 {
@@ -44,8 +45,7 @@ namespace Valreno.T4RDock.Activation.Models
         /// </summary>
         public void AddProductIfLicensed(ProductModel product)
         {
-            var apps = product.Features.Concat(product.Products.SelectMany(p => p.Features));
-            if (!ProductNames.Contains(product.Name) && apps.Any(a => Features.Any(f => f?.ToLower() == a.AppShortNameInternal)))
+            if (!ProductNames.Contains(product.Name) && new[] { product }.GetProductsByAppShortNames(Features, false).Any())
             {
                 ProductNames.Add(product.Name);
             }
