@@ -4,7 +4,7 @@ namespace Valreno.T4RDock.Themes
 {
     public class AppStoreSourceConstants
     {
-        private static string AppStoreSourceUrl = "http://api.dock.vendor.example/public/vendors/";
+        private static string AppStoreSourceUrl = "https://api.dock.vendor.example/public/vendors/";
         public static string SupportRequestUrl = "http://vendor.example/v1/products/dock/support";
 
         public static string GetAppStoreSourceUrl()

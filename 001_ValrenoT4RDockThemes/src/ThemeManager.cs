@@ -144,7 +144,7 @@ namespace Valreno.T4RDock.Themes
             string result = "";
             try
             {
-                result = SelectedThemeResources["ContentTabURL"].ToString();
+                result = SelectedThemeResources["ContentTabURL"]?.ToString();
 
                 if (string.IsNullOrWhiteSpace(result))
                     result = "http://appstore.vendor.example/2014/Content/ContentTab.xml";
@@ -158,7 +158,7 @@ namespace Valreno.T4RDock.Themes
             string result = "";
             try
             {
-                result = SelectedThemeResources["GettingStartedURL"].ToString();
+                result = SelectedThemeResources["GettingStartedURL"]?.ToString();
 
                 if (string.IsNullOrWhiteSpace(result))
                     result = "http://www.reseller.example/";
@@ -172,7 +172,7 @@ namespace Valreno.T4RDock.Themes
             string result = "";
             try
             {
-                result = SelectedThemeResources["RssNewsFeedXPATH"].ToString();
+                result = SelectedThemeResources["RssNewsFeedXPATH"]?.ToString();
 
                 if (string.IsNullOrWhiteSpace(result))
                     result = "//item";
