@@ -22,13 +22,14 @@ namespace Valreno.T4RDock.Tests
             Assert.Equal("510.Ac.Revit.InfiniClassifier.addin", tool.AddinName);
 
             string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName;
-            tool.SetAddinDllData(Path.Combine(folder, "InfiniClassifier.dll"));
+            tool.SetAddinDllData(Path.Combine(folder, "InfiniClassifier.addin"));
             tool.CreateDtxFile(folder);
             tool.CreateAppIdTxtFile(folder);
 
             string dtx = File.ReadAllText(Path.Combine(folder, "Package.dtx"));
             Assert.Contains("<Definition Id=\"b25bb0d5-c175-43d4-93e3-aa640f378592\" Owner=\"PELRELIA\" Solution=\"Tools 4 Revit\" Name=\"Pelvodor ICS\" VersionMajor=\"23\" />", dtx);
             Assert.Contains("<Parameter Key=\"ClassName\" Value=\"InfiniClassifier\" />", dtx);
+            Assert.Contains("<Parameter Key=\"Assembly\" Value=\"InfiniClassifier.dll\" />", dtx);
             Assert.Contains("<Parameter Key=\"Status\" Value=\"Release2023\" />", dtx);
             Assert.Equal("6bc8fd38-c54c-4238-92fc-69de90a52d18", File.ReadAllText(Path.Combine(folder, "AppId.txt")).Trim());
         }

@@ -29,7 +29,7 @@ public class GenericToolsProvider : IGenericToolsProfile
     public void SetAddinDllData(string dllFullPath)
     {
         _dllFullPath = dllFullPath.Replace(".addin", ".dll");
-        _assemblyName = Path.GetFileName(dllFullPath);
+        _assemblyName = Path.GetFileName(_dllFullPath);
         _className = Path.GetFileNameWithoutExtension(dllFullPath);
     }
 
