@@ -772,6 +772,7 @@ namespace Valreno.T4RDock.Activation
                 ClientInfoViewModel.FirstName = "Audodesk AppStore";
                 ClientInfoViewModel.LastName = "Auto Activated";
                 ClientInfoViewModel.Email = "accounts@vendor.example";
+                ClientInfoViewModel.ConfirmedEmail = ClientInfoViewModel.Email;
                 ClientInfoViewModel.Newsletter = false;
 
                 usedGenericClientInfo = true;

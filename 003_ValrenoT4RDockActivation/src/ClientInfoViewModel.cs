@@ -89,6 +89,8 @@ namespace Valreno.T4RDock.Activation
                         return string.IsNullOrWhiteSpace(LastName) ? MuiHelper.TranslateText("messageLastNameRequired", "Last name is required") : null;
                     case nameof(Email):
                         return ValidationUtils.EmailValidationUtils.IsValidEmail(Email) ? null : MuiHelper.TranslateText("messageEmailNotValid", "E-mail address is not valid");
+                    case nameof(ConfirmedEmail):
+                        return ConfirmedEmail == Email ? null : MuiHelper.TranslateText("messageEmailsDoNotMatch", "E-mail addresses do not match");
                     case nameof(Newsletter):
                         return Newsletter.HasValue ? null : MuiHelper.TranslateText("messageNewsletterChoiceRequired", "Please choose whether you want the newsletter");
                     default:

@@ -41,6 +41,7 @@ namespace Valreno.T4RDock.Example
                     form.FirstName = args[1];
                     form.LastName = args[2];
                     form.Email = args[3];
+                    form.ConfirmedEmail = args[3];
                     form.Newsletter = false;
                     form.ContinueCommand.Execute(null);
                 }

@@ -90,11 +90,15 @@ namespace Valreno.T4RDock.Tests
         }
 
         [Fact]
-        public void ClientInfoFormAsksForNamesAValidEmailAndANewsletterChoice()
+        public void ClientInfoFormAsksForNamesAConfirmedValidEmailAndANewsletterChoice()
         {
             var form = new ClientInfoViewModel(new EventAggregator(), ClientInfoProvider.ConstructRepository());
             Dock.FillIn(form);
             Assert.False(form.HasErrorsLocal());
+            form.ConfirmedEmail = "ada@example.com";
+            Assert.Equal("E-mail addresses do not match", form["ConfirmedEmail"]);
+            Assert.False(form.ContinueCommand.CanExecute(null));
+            form.ConfirmedEmail = "ada@example.org";
 
             form.Email = "ada@example";
             Assert.Equal("E-mail address is not valid", form["Email"]);

@@ -83,6 +83,7 @@ namespace Valreno.T4RDock.Tests
             form.FirstName = "Ada";
             form.LastName = "Lovelace";
             form.Email = "ada@example.org";
+            form.ConfirmedEmail = "ada@example.org";
             form.Newsletter = false;
         }
 
