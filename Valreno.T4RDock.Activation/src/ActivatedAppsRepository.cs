@@ -27,7 +27,7 @@ namespace Valreno.T4RDock.Activation
         private Dictionary<string, DateTime> maintenanceDates = new Dictionary<string, DateTime>();
 
         private IEventAggregator _eventAggregator;
-        private LicensesKeysInfo _linensesInformation;
+        private LicensesKeysInfo _licensesInformation;
         private IRepository<LicensesKeysInfo> _localLicenseInfoRepository;
 
         public List<LicenseItemModel> Licenses
@@ -42,10 +42,10 @@ namespace Valreno.T4RDock.Activation
             private set { _allLicenses = value; }
         }
 
-        public LicensesKeysInfo LinensesInformation
+        public LicensesKeysInfo LicensesInformation
         {
-            get { return _linensesInformation; }
-            private set { _linensesInformation = value; }
+            get { return _licensesInformation; }
+            private set { _licensesInformation = value; }
         }
 
         public List<LicenseItemModel> EndedLicenses
@@ -112,7 +112,7 @@ namespace Valreno.T4RDock.Activation
         {
             try
             {
-                _linensesInformation = _localLicenseInfoRepository?.Load();
+                _licensesInformation = _localLicenseInfoRepository?.Load();
 
                 if (InternetConnectionService.ServerConnectionAvailable())
                 {
@@ -120,8 +120,8 @@ namespace Valreno.T4RDock.Activation
 
                     if (maintenanceLicenseDatesFromServer != null && maintenanceLicenseDatesFromServer.Count > 0)
                     {
-                        _linensesInformation = new LicensesKeysInfo { LicsKeysInfos = maintenanceLicenseDatesFromServer };
-                        _localLicenseInfoRepository.Save(_linensesInformation);
+                        _licensesInformation = new LicensesKeysInfo { LicsKeysInfos = maintenanceLicenseDatesFromServer };
+                        _localLicenseInfoRepository.Save(_licensesInformation);
                     }
 
                     LoadAndSetMaintenanceDates(maintenanceLicenseDatesFromServer);
@@ -151,8 +151,8 @@ namespace Valreno.T4RDock.Activation
 
                             if (maintenanceLicense != null)
                             {
-                                DateTime.TryParse(maintenanceLicense.ValidUntil, out DateTime temp);
-                                license.MaintenanceValidUntil = temp;
+                                DateTime.TryParse(maintenanceLicense.ValidUntil, out DateTime validUntil);
+                                license.MaintenanceValidUntil = validUntil;
                             }
                         }
                         catch (Exception ex)
@@ -214,11 +214,11 @@ namespace Valreno.T4RDock.Activation
                     }
                 }
 
-                var licenseMaintenanceDate = new LicenseMaintenanceDatesWebRequestService();
+                var maintenanceDatesService = new LicenseMaintenanceDatesWebRequestService();
 
                 try
                 {
-                    maintenanceLicenseModelsList = licenseMaintenanceDate.GetMaintenanceDates(licenseList);
+                    maintenanceLicenseModelsList = maintenanceDatesService.GetMaintenanceDates(licenseList);
                 }
                 catch (Exception ex)
                 {

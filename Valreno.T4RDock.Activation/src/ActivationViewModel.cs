@@ -62,7 +62,7 @@ namespace Valreno.T4RDock.Activation
         private bool _isAdvancedOptionsMode;
         private string _activationKey;
         private IAllAppsRepository _allAppsRepo;
-        private List<string> _licKeysbeforeActication = new List<string>();
+        private List<string> _licKeysBeforeActivation = new List<string>();
         private bool _forLicenseManagementOnly;
 
         public ActivationViewModel(IEventAggregator eventAggregator, IAllAppsRepository allAppsRepo)
@@ -527,7 +527,7 @@ namespace Valreno.T4RDock.Activation
                     this._activatedAppsRepository = new ActivatedAppsRepository(_eventAggregator);
                 }
 
-                foreach (LicenseListItemModel test in this._licenseListViewModel.AllActiveLicenses)
+                foreach (LicenseListItemModel license in this._licenseListViewModel.AllActiveLicenses)
                 {
                 }
 
@@ -621,8 +621,8 @@ namespace Valreno.T4RDock.Activation
                     this.ClientInfoViewModel = new ClientInfoViewModel(this._eventAggregator, this._clientInfoProvider);
 
 
-                    var by = new WebRequestService();
-                    by.SendClientInfo(this.ClientInfoViewModel.ClientInfo, licenseKey, activatedLicense, activatedFeatures);
+                    var webRequestService = new WebRequestService();
+                    webRequestService.SendClientInfo(this.ClientInfoViewModel.ClientInfo, licenseKey, activatedLicense, activatedFeatures);
                 }
                 else
                 {
@@ -743,9 +743,9 @@ namespace Valreno.T4RDock.Activation
             bool result = false;
 
             RegistryKey installedToolsKey = RegistryUtils.GetInstalledToolsRegistryKey();
-            string canUseTrial = RegistryUtils.RetrieveRegisterValue(installedToolsKey, RegistryUtils.TransformGuidToHexBasedString(_packToBeActivatedGuid));
+            string trialUsedMark = RegistryUtils.RetrieveRegisterValue(installedToolsKey, RegistryUtils.TransformGuidToHexBasedString(_packToBeActivatedGuid));
 
-            if (!string.IsNullOrEmpty(canUseTrial))
+            if (!string.IsNullOrEmpty(trialUsedMark))
             {
                 if (isAutoactivation)
                 {
@@ -821,9 +821,9 @@ namespace Valreno.T4RDock.Activation
 
                         var fullUrl = "https://api.dock.vendor.example/public/trials";
 
-                        var by = new WebRequestService();
+                        var webRequestService = new WebRequestService();
                         LoggerInternal.WriteLine("ACTIVATION: Sending client info.");
-                        var response = by.SendClientInfoAndGetResponse(request, fullUrl);
+                        var response = webRequestService.SendClientInfoAndGetResponse(request, fullUrl);
                         bool isSuccess = false;
                         string code = string.Empty;
 
@@ -880,11 +880,11 @@ namespace Valreno.T4RDock.Activation
                                 }
                                 else
                                 {
-                                    var sms = new WebResponseReader().ReadResponseMessage(message);
+                                    var responseMessage = new WebResponseReader().ReadResponseMessage(message);
 
-                                    if (!string.IsNullOrWhiteSpace(sms))
+                                    if (!string.IsNullOrWhiteSpace(responseMessage))
                                     {
-                                        this._eventAggregator.GetEvent<ErrorOccuredEvent>().Publish(new ErrorOccuredEventArgs { Message = string.Format(MuiHelper.TranslateText("messageErrorOccuredDuringTrialRequestWithParams", "Error occurred while getting free trial:\n{0}\nPlease contact support."), sms) });
+                                        this._eventAggregator.GetEvent<ErrorOccuredEvent>().Publish(new ErrorOccuredEventArgs { Message = string.Format(MuiHelper.TranslateText("messageErrorOccuredDuringTrialRequestWithParams", "Error occurred while getting free trial:\n{0}\nPlease contact support."), responseMessage) });
                                     }
                                     else
                                     {
@@ -1117,7 +1117,7 @@ namespace Valreno.T4RDock.Activation
             _activatedAppsRepository.LoadStandaloneKeysProductInformation();
             var productGuid = string.Empty;
 
-            var lics = _activatedAppsRepository.LinensesInformation?.LicsKeysInfos;
+            var lics = _activatedAppsRepository.LicensesInformation?.LicsKeysInfos;
             if (lics != null && lics.Any(x => x.Code.ToLower() == activationKey.ToLower()))
             {
                 productGuid = lics.FirstOrDefault(x => x.Code.ToLower() == activationKey.ToLower()).Guid;

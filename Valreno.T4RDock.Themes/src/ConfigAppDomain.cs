@@ -18,7 +18,7 @@ namespace Valreno.T4RDock.Themes
             {
             }
         }
-        public static string GetValue(string code, string defaulValue)
+        public static string GetValue(string code, string defaultValue)
         {
             try
             {
@@ -26,12 +26,12 @@ namespace Valreno.T4RDock.Themes
                 if (data != null)
                     return data.ToString();
 
-                return defaulValue;
+                return defaultValue;
             }
             catch
             {
             }
-            return defaulValue;
+            return defaultValue;
         }
 
         public static void SetDesiredLanguage(string twoLetterIsoLanguage)

@@ -302,7 +302,7 @@ namespace Valreno.T4RDock.Tests
             Assert.Equal(Dock.Ended, repository.EndedLicenses.Single().ActivationKey);
             Assert.Equal(new DateTime(2027, 6, 30), repository.GetLicenceByActivationKey(Dock.Subscription).MaintenanceValidUntil);
             Assert.Equal(default(DateTime), repository.GetLicenceByActivationKey(Dock.Perpetual).MaintenanceValidUntil);
-            Assert.Equal(3, repository.LinensesInformation.LicsKeysInfos.Count);
+            Assert.Equal(3, repository.LicensesInformation.LicsKeysInfos.Count);
             Assert.Empty(reactivated);
             Assert.Equal(new[] { "SUB" }, repository.GetActivatedFeaturesByLicenseKey(Dock.Subscription));
 
