@@ -888,7 +888,7 @@ namespace Valreno.T4RDock.Activation
                                     }
                                     else
                                     {
-                                        this._eventAggregator.GetEvent<ErrorOccuredEvent>().Publish(new ErrorOccuredEventArgs { Message = string.Format(MuiHelper.TranslateText("messageErrorOccuredDuringTrialRequest", "Error occurred while getting free trial code. Please contact support."), Array.Empty<object>()) });
+                                        this._eventAggregator.GetEvent<ErrorOccuredEvent>().Publish(new ErrorOccuredEventArgs { Message = string.Format(MuiHelper.TranslateText("messageErrorOccuredDuringTrialRequest", "Error occurred while getting free trial code. Please contact support.")) });
                                     }
                                 }
                             }

@@ -27,11 +27,9 @@ public static class DeactivationUtils
                 return list;
             }
 
-            int quotient = licensesKeys.Length / 25;
-            if (licensesKeys.Length == 25 * quotient)
+            if (licensesKeys.Length % 25 == 0)
             {
-                IEnumerable<string> enumerable = SplitStringToGroups(licensesKeys, 25);
-                foreach (string item in enumerable)
+                foreach (string item in SplitStringToGroups(licensesKeys, 25))
                 {
                     string key = string.Join("-", SplitStringToGroups(item, 5));
                     list.Add(key);
@@ -52,7 +50,7 @@ public static class DeactivationUtils
 
     private static IEnumerable<string> SplitStringToGroups(string str, int chunkSize)
     {
-        return Enumerable.Range(0, str.Length / chunkSize).Select((int i) => str.Substring(i * chunkSize, chunkSize));
+        return Enumerable.Range(0, str.Length / chunkSize).Select(i => str.Substring(i * chunkSize, chunkSize));
     }
 
     public static void AddLicenseKeyToFile(string licenseKey)
