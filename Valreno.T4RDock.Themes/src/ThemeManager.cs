@@ -217,10 +217,10 @@ namespace Valreno.T4RDock.Themes
             ApplyThemeImpl(control, control.Resources, theme);
         }
 
-        private static void ApplyThemeImpl(DispatcherObject @object, ResourceDictionary resources, Theme theme)
+        private static void ApplyThemeImpl(DispatcherObject owner, ResourceDictionary resources, Theme theme)
         {
             ResourceDictionary currentResource;
-            if (CurrentThemes.TryGetValue(@object, out currentResource))
+            if (CurrentThemes.TryGetValue(owner, out currentResource))
             {
                 resources.MergedDictionaries.Remove(currentResource);
             }
@@ -231,7 +231,7 @@ namespace Valreno.T4RDock.Themes
                 if (themeResource != null)
                 {
                     resources.MergedDictionaries.Add(themeResource);
-                    CurrentThemes[@object] = themeResource;
+                    CurrentThemes[owner] = themeResource;
                 }
             }
         }
